@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class TrackWater : MonoBehaviour {
+	public GameObject target;
+	float initheight;
+	float initdiff;
+	// Use this for initialization
+	void Start () {
+		initheight = transform.position.y;
+		initdiff = target.transform.position.y-initheight;
+	}
+	
+	// Update is called once per frame
+	void LateUpdate () {
+		if(target.activeSelf){
+			Vector3 pos = transform.position;
+			pos.y = target.transform.position.y+initdiff;
+			transform.position = pos;
+		}
+		else{
+			Vector3 pos = transform.position;
+			pos.y = initheight;
+			transform.position = pos;
+		}
+	}
+}

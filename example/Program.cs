@@ -71,8 +71,8 @@ public static class Program
     static void Show(GameObject g)
     {
         var t = g.transform;
-        Host.Print(string.Format("{0}: active {1}, position {2}, rotation {3}, tag {4}, parent {5}",
-            g.name, g.activeSelf, t.position, t.rotation, g.tag, t.parent == null ? "none" : t.parent.name));
+        Host.Print(string.Format("{0}: active {1}, position {2}, rotation {3}, scale {6}, tag {4}, parent {5}",
+            g.name, g.activeSelf, t.position, t.rotation, g.tag, t.parent == null ? "none" : t.parent.name, t.lossyScale));
         foreach (var c in g.GetComponents<Component>().Where(c => !(c is Transform)))
         {
             var values = c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f => f.Name + " " + Text(f.GetValue(c)))

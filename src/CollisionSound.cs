@@ -18,7 +18,7 @@ public class CollisionSound : MonoBehaviour {
         if (collision != null && hitSource != null && poopHitSource != null)
         {
             // Sounds are suppressed during the first second after loading, while objects settle.
-            if(Time.timeSinceLevelLoad > 1.0f && timeSinceLast + 0.1f <= Time.timeSinceLevelLoad)
+            if(Time.timeSinceLevelLoad > 1.0f && timeSinceLast + 0.1f <= Time.time)
             {
 
                 // Any contact inside the water volume mutes the hit entirely and does not start
@@ -35,14 +35,14 @@ public class CollisionSound : MonoBehaviour {
                     poopHitSource.transform.position = collision.transform.position;
                     poopHitSource.Play();
 
-                    timeSinceLast = Time.timeSinceLevelLoad;
+                    timeSinceLast = Time.time;
                 }
                 else
                 {
                     hitSource.transform.position = collision.transform.position;
                     hitSource.Play();
 
-                    timeSinceLast = Time.timeSinceLevelLoad;
+                    timeSinceLast = Time.time;
                 }
             }
         }

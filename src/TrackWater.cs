@@ -7,7 +7,7 @@ public class TrackWater : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		initheight = transform.position.y;
-		initdiff = target.transform.position.y-initheight;
+		initdiff = initheight-target.transform.position.y;
 	}
 	
 	// Update is called once per frame

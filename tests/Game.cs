@@ -32,11 +32,16 @@ public static class Game
     public static GameObject One(string name) { return Host.Find(name).Single(); }
     public static CameraScript Player { get { return One("player").GetComponent<CameraScript>(); } }
 
-    /// <summary>The mouse command that turns the head from where it looks now to the angles given.</summary>
-    public static string Look(float yaw, float pitch)
+    /// <summary>The mouse command that turns the head from where it looks now to aim at the point.</summary>
+    public static string AimAt(Vector3 point)
     {
+        var d = (point - Scenes.eye).normalized;
+        float yaw = Mathf.Asin(d.x) * Mathf.Rad2Deg, pitch = Mathf.Atan2(-d.y, d.z) * Mathf.Rad2Deg;
         var cam = Player;
         float x = cam.head.localEulerAngles.y, y = cam.neck.localEulerAngles.x;
         return string.Format(System.Globalization.CultureInfo.InvariantCulture, "mouse {0} {1}", yaw - (x > 180 ? x - 360 : x), pitch - (y > 180 ? y - 360 : y));
     }
+
+    /// <summary>Aims at the first object of that name and clicks: picks it up, or throws what is held at it.</summary>
+    public static string ClickAt(string name) { return Then(AimAt(Host.Find(name)[0].transform.position), "click"); }
 }

@@ -63,14 +63,10 @@ namespace UnityEngine
         internal static void LoadAtFrameEnd(string name) { pendingScene = name; }
 
         /// <summary>Marks an object and its children as a prefab: out of the scene, an original for Instantiate.</summary>
-        public static void MakePrefab(GameObject g)
-        {
-            g.prefab = true;
-            foreach (Transform t in g.transform) MakePrefab(t.gameObject);
-        }
+        public static void MakePrefab(GameObject g) { g.prefab = true; }
 
         /// <summary>The scene's objects of that name, active or not.</summary>
-        public static List<GameObject> Find(string name) { return objects.Where(g => !g.destroyed && !g.prefab && g.name == name).ToList(); }
+        public static List<GameObject> Find(string name) { return objects.Where(g => g.inScene && g.name == name).ToList(); }
 
         public static void Frame()
         {

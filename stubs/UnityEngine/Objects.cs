@@ -62,6 +62,11 @@ namespace UnityEngine
             get { return !destroyed && !prefab && activeSelf && (transform.parent == null || transform.parent.gameObject.live); }
         }
 
+        internal bool inScene
+        {
+            get { return !destroyed && !prefab && (transform.parent == null || transform.parent.gameObject.inScene); }
+        }
+
         public void SetActive(bool value)
         {
             bool was = live;

@@ -119,7 +119,8 @@ public static class Scenes
         cs.head = Make("head", eye, cs.neck.gameObject).transform;
         var camera = Make("Main Camera", eye, cs.head.gameObject);
         camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
+        // Layer 8 (the rising goo) stays out of view until the quit bottle shows it.
+        camera.AddComponent<Camera>().cullingMask = ~(1 << 8);
         cs.blur = camera.AddComponent<BlurOptimized>();
         cs.vortex = camera.AddComponent<Vortex>();
         cs.blur.enabled = cs.vortex.enabled = false;
@@ -131,8 +132,8 @@ public static class Scenes
         cs.exfoliateMaterial = new Material { name = "exfoliated" };
         cs.metalPM = new PhysicMaterial { name = "metal" };
         cs.skinObjects = new[] { Skin(body, skin), Skin(cs.arms[0], skin), Skin(cs.arms[1], skin) };
-        cs.maleBits = new[] { Make("male_bits", new Vector3(0, 0.9f, 0.1f), body) };
-        cs.femaleBits = new[] { Hidden(Make("female_bits", new Vector3(0, 0.9f, 0.1f), body)) };
+        cs.maleBits = new[] { Hidden(Make("male_bits", new Vector3(0, 0.9f, 0.1f), body)) };
+        cs.femaleBits = new[] { Make("female_bits", new Vector3(0, 0.9f, 0.1f), body) };
         cs.bodyParts = new[] { Hidden(Make("body_part_1", new Vector3(0, 1.2f, 0), body)), Hidden(Make("body_part_2", new Vector3(0, 0.5f, 0), body)) };
         foreach (var g in cs.maleBits.Concat(cs.femaleBits).Concat(cs.bodyParts)) Skin(g, skin);
         cs.kingsounds = new[] { Clip("king 1"), Clip("king 2") };

@@ -44,4 +44,11 @@ public static class Game
 
     /// <summary>Aims at the first object of that name and clicks: picks it up, or throws what is held at it.</summary>
     public static string ClickAt(string name) { return Then(AimAt(Host.Find(name)[0].transform.position), "click"); }
+
+    /// <summary>Picks up the first object of that name and right-clicks it; returns what the right-click printed.</summary>
+    public static string Open(string name)
+    {
+        ClickAt(name);
+        return Then("rclick");
+    }
 }

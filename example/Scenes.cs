@@ -17,7 +17,7 @@ public static class Scenes
     }
 
     /// <summary>Where the player looks, at that distance, with the head turned by yaw and pitch (the neck pitches, the head yaws).</summary>
-    public static Vector3 Aim(float yaw, float pitch, float distance)
+    static Vector3 Aim(float yaw, float pitch, float distance)
     {
         return eye + Quaternion.Euler(pitch, 0, 0) * (Quaternion.Euler(0, yaw, 0) * Vector3.forward) * distance;
     }
@@ -86,14 +86,11 @@ public static class Scenes
     }
 
     /// <summary>The bottles and things on the shelf, seven a row; the README lists their head angles.</summary>
-    public static readonly string[] shelf = {
+    static readonly string[] shelf = {
         "body_box", "body_box", "body_box", "exfoliate", "biggerer", "nervous_energy", "reset_hair",
         "green_glob", "sexy_reflections", "quit_bottle", "pineapple_bottle", "sexy_hair", "no_gravity", "shower_surprise",
         "harpoon_bottle", "hair_cubed", "midas_bottle", "him_or_her", "shampoo", "sponge", "brush" };
     static readonly string[] screwCaps = { "shampoo", "quit_bottle", "pineapple_bottle", "shower_surprise", "green_glob", "harpoon_bottle" };
-
-    public static float ShelfYaw(int i) { return -30 + 10 * (i % 7); }
-    public static float ShelfPitch(int i) { return 12 * (i / 7); }
 
     static void MainScene()
     {
@@ -235,7 +232,7 @@ public static class Scenes
 
         for (int i = 0; i < shelf.Length; i++)
         {
-            var g = Thing(shelf[i], Aim(ShelfYaw(i), ShelfPitch(i), 1), 0.1f);
+            var g = Thing(shelf[i], Aim(-30 + 10 * (i % 7), 12 * (i / 7), 1), 0.1f);
             if (i >= shelf.Length - 2) continue;
             var bs = g.AddComponent<BottleStuff>();
             bs.particles = Particles(g.name + " particles", g);

@@ -62,7 +62,7 @@ namespace UnityEngine
 
         internal static void LoadAtFrameEnd(string name) { pendingScene = name; }
 
-        /// <summary>Marks an object and its children as a prefab: out of the scene, an original for Instantiate.</summary>
+        /// <summary>Marks an object, and so its children, as a prefab: out of the scene, an original for Instantiate.</summary>
         public static void MakePrefab(GameObject g) { g.prefab = true; }
 
         /// <summary>The scene's objects of that name, active or not.</summary>
@@ -102,10 +102,11 @@ namespace UnityEngine
             }
         }
 
-        static List<MonoBehaviour> Live()
+        /// <summary>The scripts of the live objects as they stand now, each checked again as it is reached.</summary>
+        static IEnumerable<MonoBehaviour> Live()
         {
             return objects.Where(g => g.live).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList()
-                .Where(b => b.enabled && !b.destroyed && b.gameObject.live).ToList();
+                .Where(b => b.enabled && !b.destroyed && b.gameObject.live);
         }
 
         static void Kill(GameObject g)
@@ -113,7 +114,6 @@ namespace UnityEngine
             g.destroyed = true;
             foreach (var c in g.components) c.destroyed = true;
             foreach (Transform t in g.transform) Kill(t.gameObject);
-            routines.RemoveAll(r => r.owner.gameObject == g);
         }
 
         /// <summary>Calls a script's message or method by name, public or private; null when it has none.</summary>

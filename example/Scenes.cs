@@ -99,8 +99,8 @@ public static class Scenes
         var cs = player.AddComponent<CameraScript>();
         player.AddComponent<ScreenWipe>();
         cs.asource = player.AddComponent<AudioSource>();
-        // One unit of the mouse axis turns the head one degree in a frame: 1 / (0.02 s * mouseSensitivity 0.25).
-        cs.movMultiplier = 200;
+        // One unit of the mouse axis turns the head one degree: 1 / mouseSensitivity 0.25.
+        cs.movMultiplier = 4;
         cs.turnSpeed = 45;
         cs.holdDist = 0.6f;
         cs.unlidspeed = 100;

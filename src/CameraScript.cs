@@ -582,7 +582,6 @@ public class CameraScript : MonoBehaviour
 		Cursor.visible = false;
 		
 		Vector2 mouseMove = new Vector2(Input.GetAxis("Mouse X"), Input.GetAxis("Mouse Y"));
-		mouseMove *= Time.deltaTime;
 		mouseMove *= movMultiplier;
 		mouseMove *= mouseSensitivity;
 		

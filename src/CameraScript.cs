@@ -624,7 +624,7 @@ public class CameraScript : MonoBehaviour
 				{
 					poopyPrefab = poop_seededPrefab;
 				}
-				var poop = (GameObject)Instantiate(poopyPrefab, poopSpawn.transform.position, poopSpawn.transform.rotation);
+				var poop = Instantiate(poopyPrefab, poopSpawn.transform.position, poopSpawn.transform.rotation);
 				poopCount++;
 				if (poopyPrefab == poopPrefab)
 				{
@@ -737,7 +737,7 @@ public class CameraScript : MonoBehaviour
 		}
 		bs.open = false;
 		
-		var gg = (GameObject)Instantiate(greenGlobPrefab, bs.opening.transform.position, bs.opening.transform.rotation);
+		var gg = Instantiate(greenGlobPrefab, bs.opening.transform.position, bs.opening.transform.rotation);
 		var rb = gg.GetComponent<Rigidbody>();
 		
 		rb.AddForce(gg.transform.forward * globForce, ForceMode.Acceleration);
@@ -902,8 +902,8 @@ public class CameraScript : MonoBehaviour
 	}
 	public IEnumerator DoPineappleBottle()
 	{
-		var pb = (GameObject)Instantiate(pineapplebottlebrokenprefab, heldObject.transform.position, heldObject.transform.rotation);
-		var pineapple = (GameObject)Instantiate(pineapplePrefab, pb.transform.position, pb.transform.rotation);
+		var pb = Instantiate(pineapplebottlebrokenprefab, heldObject.transform.position, heldObject.transform.rotation);
+		var pineapple = Instantiate(pineapplePrefab, pb.transform.position, pb.transform.rotation);
 		pineapple.name = "full_pineapple";
 		pineapple.transform.GetComponent<Rigidbody>().AddExplosionForce(3f, pineapple.transform.position, 3f);
 		Destroy(heldObject);
@@ -919,7 +919,7 @@ public class CameraScript : MonoBehaviour
 	
 	public IEnumerator DoFullPineapple()
 	{
-		var newgo = (GameObject)Instantiate(splitPineapplePrefab, heldObject.transform.position, heldObject.transform.rotation);
+		var newgo = Instantiate(splitPineapplePrefab, heldObject.transform.position, heldObject.transform.rotation);
 		// The split pineapple prefab is scaled down by 0.13 to match the held pineapple's size.
 		newgo.transform.localScale = newgo.transform.localScale  * 0.13f;
 		Destroy(heldObject);
@@ -1334,7 +1334,7 @@ public class CameraScript : MonoBehaviour
 		Quaternion rot = poop.transform.rotation;
 		if (poop.name == "poop_seeded")
 		{
-			GameObject gg = (GameObject)Instantiate( brokenpoop_seeded,
+			GameObject gg = Instantiate( brokenpoop_seeded,
 				pos, 
 				rot);
 			if (midasMode)
@@ -1342,7 +1342,7 @@ public class CameraScript : MonoBehaviour
 		}
 		else
 		{
-			GameObject gg = (GameObject)Instantiate( brokenpoop, 
+			GameObject gg = Instantiate( brokenpoop, 
 				pos, 
 				rot);
 			if (midasMode)

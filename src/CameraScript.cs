@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Audio;
 using System.Collections;
-using System.Collections.Generic;
 
 /// <summary>
 /// Drives the whole player: look, crouch and turn input, holding and throwing objects, the shower
@@ -289,7 +288,6 @@ public class CameraScript : MonoBehaviour
 			if (midasMode)
 				SetGold(target);
 			
-			float ang = Random.Range(0, Mathf.PI * 2);
 			Vector3 randVec = Random.onUnitSphere;
 			randVec.y = Mathf.Abs(randVec.y);
 			rb.AddForce( explosiveForce * randVec, ForceMode.Impulse);
@@ -779,8 +777,7 @@ public class CameraScript : MonoBehaviour
 	
 		foreach (Transform child in go.transform)
 		{
-			bool qt = StripSkin(child.gameObject);
-			if (qt)
+			if (StripSkin(child.gameObject))
 			{
 				return true;
 			}
@@ -1395,6 +1392,4 @@ public class CameraScript : MonoBehaviour
 		head.localRotation = Quaternion.Euler(0, x, 0);
 	}
 	public Transform bodyContainer, neck, head;
-	
-	static Dictionary<string, int> am;
 }

@@ -6,7 +6,6 @@ public class GreenGlob : MonoBehaviour {
 
     void OnCollisionEnter(Collision collision)
     {
-        string name = collision.gameObject.name;
         GameObject g = collision.gameObject;
 
         // Only objects on layers 12, 13 or 14 are copied; anything else passes through unchanged.

@@ -1216,13 +1216,13 @@ public class CameraScript : MonoBehaviour
 		heldObject.transform.parent = null;
 		asource.PlayOneShot(throwClip, 0.1f);
 		outsidecam_rt.GetComponent<Camera>().enabled = false;
-		Rigidbody rb2 = heldObject.GetComponent<Rigidbody>();
-		rb2.isKinematic = false;
+		Rigidbody rb = heldObject.GetComponent<Rigidbody>();
+		rb.isKinematic = false;
 		// Releases the object half a unit in front of the camera. Without randomForce the impulse
 		// is along the view, scaled by explosiveForce.
-		rb2.transform.position = cam.transform.position + (cam.transform.forward * 0.5f);
+		rb.transform.position = cam.transform.position + (cam.transform.forward * 0.5f);
 		Vector3 randomVec = (randomForce) ? Random.onUnitSphere * explosiveForce : cam.transform.forward;
-		rb2.AddForce(explosiveForce * randomVec, ForceMode.Impulse);
+		rb.AddForce(explosiveForce * randomVec, ForceMode.Impulse);
 			
 		if (heldObject.name == "harpoon")
 		{
@@ -1331,19 +1331,19 @@ public class CameraScript : MonoBehaviour
 		Quaternion rot = poop.transform.rotation;
 		if (poop.name == "poop_seeded")
 		{
-			GameObject gg = Instantiate( brokenpoop_seeded,
+			GameObject broken = Instantiate( brokenpoop_seeded,
 				pos, 
 				rot);
 			if (midasMode)
-				SetGold(gg);
+				SetGold(broken);
 		}
 		else
 		{
-			GameObject gg = Instantiate( brokenpoop, 
+			GameObject broken = Instantiate( brokenpoop, 
 				pos, 
 				rot);
 			if (midasMode)
-				SetGold(gg);
+				SetGold(broken);
 		}
 		Destroy(poop);
 	}
